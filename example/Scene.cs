@@ -98,10 +98,11 @@ public class Scene
 			switch (words[i])
 			{
 			case "touch":
+				(float, float) point = (Number(words[++i]), Number(words[++i]));
 				Touch touch = new Touch();
-				touch.position = new Vector2(Number(words[++i]), Number(words[++i]));
-				touched.Add((touch.position.x, touch.position.y));
-				touch.phase = lastTouches.Contains((touch.position.x, touch.position.y)) ? TouchPhase.Stationary : TouchPhase.Began;
+				touch.position = new Vector2(point.Item1, point.Item2);
+				touch.phase = lastTouches.Contains(point) ? TouchPhase.Stationary : TouchPhase.Began;
+				touched.Add(point);
 				touches.Add(touch);
 				break;
 			case "key":

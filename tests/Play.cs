@@ -22,15 +22,13 @@ static class Play
 		return new Scene(aircraft, keys);
 	}
 
-	/// <summary>Runs the same input line for count frames and returns the last report.</summary>
-	public static string Frames(this Scene scene, int count, string line)
+	/// <summary>Runs the same input line for count frames.</summary>
+	public static void Frames(this Scene scene, int count, string line)
 	{
-		string report = null;
 		for (int i = 0; i < count; i++)
 		{
-			report = scene.Frame(line);
+			scene.Frame(line);
 		}
-		return report;
 	}
 
 	public static float Float(this Scene scene, string name)
