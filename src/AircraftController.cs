@@ -367,8 +367,9 @@ public class AircraftController : MonoBehaviour
 			rigidbody.AddRelativeTorque(Vector3.left * velAir * 1f * pitchSens * -controlLeftY);
 			rigidbody.AddRelativeForce(Vector3.up * velAir * 1f * pitchSens * -controlLeftY);
 			rigidbody.AddRelativeTorque(Vector3.up * velAir * 2f * yawSens * controlRightX);
-			// Tail-wheel steering is inverse to airspeed: doubling speed halves the angle.
-			tailwheel.steerAngle = 1.5f / velAir * -controlRightX;
+			// Tail-wheel steering is inverse to airspeed: doubling speed halves the angle, and
+			// at rest the wheel stands straight.
+			tailwheel.steerAngle = ((velAir > 0f) ? (1.5f / velAir * -controlRightX) : 0f);
 			// throttleLag is the throttle target, and a centred stick gives 100.
 			throttleLag = 100f + controlRightY;
 		}
@@ -378,7 +379,7 @@ public class AircraftController : MonoBehaviour
 			rigidbody.AddRelativeTorque(Vector3.left * velAir * 1f * pitchSens * -controlRightY);
 			rigidbody.AddRelativeForce(Vector3.up * velAir * 1f * pitchSens * -controlRightY);
 			rigidbody.AddRelativeTorque(Vector3.up * velAir * 2f * yawSens * controlLeftX);
-			tailwheel.steerAngle = 1.5f / velAir * -controlLeftX;
+			tailwheel.steerAngle = ((velAir > 0f) ? (1.5f / velAir * -controlLeftX) : 0f);
 			throttleLag = 100f + controlLeftY;
 		}
 		throttleDiff = throttleLag - throttle;

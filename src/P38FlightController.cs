@@ -447,9 +447,8 @@ public class P38FlightController : MonoBehaviour
 		
 			rigidbody.AddRelativeTorque(Vector3.up * velAir * 2 * yawSens * controlRightX);
 
-			// Steering shrinks as speed grows; at velAir 0 this divides by zero and the float
-			// result is infinite or NaN, not an exception.
-			nosewheel.steerAngle = 1.5f/velAir * controlRightX;
+			// Steering shrinks as speed grows; at rest the wheel stands straight.
+			nosewheel.steerAngle = velAir > 0 ? 1.5f/velAir * controlRightX : 0;
 
 			// The throttle target sits 100 above the stick value, so a centred stick still asks
 			// for 100.
@@ -465,7 +464,7 @@ public class P38FlightController : MonoBehaviour
 		
 			rigidbody.AddRelativeTorque(Vector3.up * velAir * 2 * yawSens * controlLeftX);
 
-			nosewheel.steerAngle = 1.5f/velAir * controlLeftX;
+			nosewheel.steerAngle = velAir > 0 ? 1.5f/velAir * controlLeftX : 0;
 
 			throttleLag = 100 + controlLeftY;
 			}

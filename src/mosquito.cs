@@ -278,7 +278,7 @@ public class mosquito : MonoBehaviour {
 			
 			rigidbody.AddRelativeTorque(Vector3.up * velAir * 2.0f * yawSens * controlRightX);
 			
-			tailwheel.steerAngle = 1.5f/velAir*-controlRightX;
+			tailwheel.steerAngle = velAir > 0 ? 1.5f/velAir*-controlRightX : 0;
 			// With a centred stick the target is 100.
 			throttleLag = 100 + controlRightY;
 		}
@@ -290,7 +290,7 @@ public class mosquito : MonoBehaviour {
 			
 			rigidbody.AddRelativeTorque(Vector3.up * velAir * 2.0f * yawSens * controlLeftX);
 			
-			tailwheel.steerAngle = 1.5f/velAir*-controlLeftX;
+			tailwheel.steerAngle = velAir > 0 ? 1.5f/velAir*-controlLeftX : 0;
 			throttleLag = 100 + controlLeftY;
 		}
 		

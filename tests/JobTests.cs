@@ -39,15 +39,21 @@ public class JobTests
 		Near(-7.5 * wheelSign, ((WheelCollider)scene.Field(wheel)).steerAngle);
 		Assert.Contains(" throttleLag=100 ", report);
 		Assert.EndsWith(" relativeTorque=(500, -1000, -1100)", report);
+
+		// At rest the wheel stands straight.
+		scene.Frame("velocity 0 0 0 touch 150 150 touch 650 100");
+		Assert.Equal(0f, ((WheelCollider)scene.Field(wheel)).steerAngle);
 	}
 
 	[Theory]
-	[InlineData("AircraftController")]
-	[InlineData("P38FlightController")]
-	[InlineData("mosquito")]
-	public void Mode2SwapsTheSticks(string aircraft)
+	[InlineData("AircraftController", "tailwheel")]
+	[InlineData("P38FlightController", "nosewheel")]
+	[InlineData("mosquito", "tailwheel")]
+	public void Mode2SwapsTheSticks(string aircraft, string wheel)
 	{
 		Scene scene = Play.Load(aircraft, mode: 2);
+		scene.Frame("touch 150 150 touch 650 100");
+		Assert.Equal(0f, ((WheelCollider)scene.Field(wheel)).steerAngle);
 		scene.Frame("velocity 0 0 10 touch 150 150 touch 650 100");
 
 		Near(350, scene.Part("aileronR").localEulerAngles.x);
