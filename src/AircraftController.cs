@@ -147,12 +147,11 @@ public class AircraftController : MonoBehaviour
 		audioIdle1.volume = 0f;
 		// A stored value of 50 gives sensitivity 1.0. If the key is absent, GetInt returns 0 and
 		// that axis has no authority.
-		rollSens = (float)PlayerPrefs.GetInt("Roll") / 50f;
-		pitchSens = (float)PlayerPrefs.GetInt("Pitch") / 50f;
-		yawSens = (float)PlayerPrefs.GetInt("Yaw") / 50f;
-		int num = 350;
+		rollSens = PlayerPrefs.GetInt("Roll") / 50f;
+		pitchSens = PlayerPrefs.GetInt("Pitch") / 50f;
+		yawSens = PlayerPrefs.GetInt("Yaw") / 50f;
 		Vector3 eulerAngles = transform.eulerAngles;
-		eulerAngles.x = num;
+		eulerAngles.x = 350f;
 		transform.eulerAngles = eulerAngles;
 		throttle = 0f;
 		throttleLag = 0f;
@@ -161,7 +160,7 @@ public class AircraftController : MonoBehaviour
 		startTime = Time.time;
 		// A PhysicsSpeed of 80 gives real time. The value is reapplied each frame so that it
 		// returns after pause sets 0.
-		Time.timeScale = (float)PlayerPrefs.GetInt("PhysicsSpeed") / 80f;
+		Time.timeScale = PlayerPrefs.GetInt("PhysicsSpeed") / 80f;
 		modeNumber = PlayerPrefs.GetInt("ModeNumber");
 	}
 
@@ -170,7 +169,7 @@ public class AircraftController : MonoBehaviour
 		paused = ButtonPause.paused;
 		if (!paused)
 		{
-			Time.timeScale = (float)PlayerPrefs.GetInt("PhysicsSpeed") / 80f;
+			Time.timeScale = PlayerPrefs.GetInt("PhysicsSpeed") / 80f;
 			audio1.mute = false;
 			audio2.mute = false;
 			audioIdle1.mute = false;
@@ -353,13 +352,12 @@ public class AircraftController : MonoBehaviour
 
 	public virtual void FixedUpdate()
 	{
-		bool flag = true;
 		velAir = rigidbody.velocity.magnitude;
 		pitch = transform.eulerAngles.x;
 		// Unity reports eulerAngles.x in 0..360, and values above 180 are nose-up, so this maps it
 		// to a signed pitch that is positive when the nose is up. For example, 350 gives 10 and 10
 		// gives -10.
-		pitch = ((!(pitch > 180f)) ? (0f - pitch) : (360f - pitch));
+		pitch = ((pitch > 180f) ? (360f - pitch) : (0f - pitch));
 		if (modeNumber == 1)
 		{
 			// Control torques scale with airspeed, so they vanish at rest.
@@ -429,11 +427,11 @@ public class AircraftController : MonoBehaviour
 			prop2.renderer.material.color = color;
 		}
 		// Every 2.5 s the loop restarts on whichever source of each pair is idle, overlapping the
-		// copy still playing. flag is always true here.
+		// copy still playing.
 		audioTime += Time.deltaTime;
-		if (!(audioTime < 2.5f))
+		if (audioTime >= 2.5f)
 		{
-			if (audio1.isPlaying == flag)
+			if (audio1.isPlaying)
 			{
 				audio2.Play();
 			}
@@ -441,7 +439,7 @@ public class AircraftController : MonoBehaviour
 			{
 				audio1.Play();
 			}
-			if (audioIdle1.isPlaying == flag)
+			if (audioIdle1.isPlaying)
 			{
 				audioIdle2.Play();
 			}
