@@ -145,9 +145,8 @@ public class P38FlightController : MonoBehaviour
 		pitchSens = PlayerPrefs.GetInt("Pitch")/50f;
 		yawSens = PlayerPrefs.GetInt("Yaw")/50f;
 
-		var initAngle = 355;
 		var startAngles = transform.eulerAngles;
-		startAngles.x = initAngle;
+		startAngles.x = 355;
 		transform.eulerAngles = startAngles;
 
 		throttle = 0;
@@ -230,57 +229,45 @@ public class P38FlightController : MonoBehaviour
 	if(modeNumber == 1){
 		// ailerons
 		
-		var aileronR_euler_x = 0.2f * controlLeftX;				
-		SetLocalEulerX(aileronR, aileronR_euler_x);    
+		SetLocalEulerX(aileronR, 0.2f * controlLeftX);    
 		
-		var aileronL_euler_x = 0.2f * - controlLeftX;				
-		SetLocalEulerX(aileronL, aileronL_euler_x); 
+		SetLocalEulerX(aileronL, 0.2f * - controlLeftX); 
 		
 		// elevators
 
-		var elevators_euler_x = 0.2f * - controlLeftY;				
-		SetLocalEulerX(elevators, elevators_euler_x);
+		SetLocalEulerX(elevators, 0.2f * - controlLeftY);
 		
 		// rudders
 
-		var rudderL_rotation_y = 0.0025f * - controlRightX;				
-		SetLocalRotationY(rudderL, rudderL_rotation_y);
+		SetLocalRotationY(rudderL, 0.0025f * - controlRightX);
 		
-		var rudderR_rotation_y = 0.0025f * - controlRightX;				
-		SetLocalRotationY(rudderR, rudderR_rotation_y);
+		SetLocalRotationY(rudderR, 0.0025f * - controlRightX);
 		
 		// The nose wheel turns with the rudder only on the ground.
 		if(!flying){
-		var nosewheelGroup_rotation_y = 0.0025f * controlRightX;				
-		SetLocalRotationY(nosewheelGroup, nosewheelGroup_rotation_y);
+		SetLocalRotationY(nosewheelGroup, 0.0025f * controlRightX);
 		}
 	}
 	
 	if(modeNumber == 2){
 		// ailerons
 		
-		var aileronR_euler_x2 = 0.2f * controlRightX;				
-		SetLocalEulerX(aileronR, aileronR_euler_x2);
+		SetLocalEulerX(aileronR, 0.2f * controlRightX);
 		
-		var aileronL_euler_x2 = 0.2f * - controlRightX;				
-		SetLocalEulerX(aileronL, aileronL_euler_x2); 
+		SetLocalEulerX(aileronL, 0.2f * - controlRightX); 
 		
 		// elevators
 
-		var elevators_euler_x2 = 0.2f * - controlRightY;				
-		SetLocalEulerX(elevators, elevators_euler_x2);
+		SetLocalEulerX(elevators, 0.2f * - controlRightY);
 		
 		// rudders
 
-		var rudderL_rotation_y2 = 0.0025f * - controlLeftX;				
-		SetLocalRotationY(rudderL, rudderL_rotation_y2);
+		SetLocalRotationY(rudderL, 0.0025f * - controlLeftX);
 		
-		var rudderR_rotation_y2 = 0.0025f * - controlLeftX;				
-		SetLocalRotationY(rudderR, rudderR_rotation_y2);
+		SetLocalRotationY(rudderR, 0.0025f * - controlLeftX);
 		
 		if(!flying){
-		var nosewheelGroup_rotation_y2 = 0.0025f * controlLeftX;				
-		SetLocalRotationY(nosewheelGroup, nosewheelGroup_rotation_y2);
+		SetLocalRotationY(nosewheelGroup, 0.0025f * controlLeftX);
 		}
 	}
 	
@@ -289,25 +276,17 @@ public class P38FlightController : MonoBehaviour
         if(flapDown && !paused){
 		
 		
-			var flapL_z = -30f;
-		
-			SetLocalEulerX(flapL, flapL_z);
+			SetLocalEulerX(flapL, -30f);
 			
-			var flapR_z = -30f;
-		
-			SetLocalEulerX(flapR, flapR_z);
+			SetLocalEulerX(flapR, -30f);
 		}
 
 		if (!flapDown && !paused){
 		
 		
-			var flapL_z2 = 0;
-		
-			SetLocalEulerX(flapL, flapL_z2);
+			SetLocalEulerX(flapL, 0);
 			
-			var flapR_z2 = 0;
-		
-			SetLocalEulerX(flapR, flapR_z2);
+			SetLocalEulerX(flapR, 0);
 		}
 		
 		// geardoors and wheels
@@ -317,18 +296,12 @@ public class P38FlightController : MonoBehaviour
 			// 0.66; wheel colliders move with it so contact height matches.
 			if(nosewheelGroup.transform.localRotation.x < 0.66f){	
 
-			var nosewheelGroup_rotation_x = nosewheelGroup.transform.localRotation.x + 0.007f;
-			
-			SetLocalRotationX(nosewheelGroup, nosewheelGroup_rotation_x);
+			SetLocalRotationX(nosewheelGroup, nosewheelGroup.transform.localRotation.x + 0.007f);
 			
 			
-			var leftwheelGroup_rotation_x = leftwheelGroup.transform.localRotation.x + 0.01f;
+			SetLocalRotationX(leftwheelGroup, leftwheelGroup.transform.localRotation.x + 0.01f);
 			
-			SetLocalRotationX(leftwheelGroup, leftwheelGroup_rotation_x);
-			
-			var rightwheelGroup_rotation_x = rightwheelGroup.transform.localRotation.x + 0.01f;
-			
-			SetLocalRotationX(rightwheelGroup, rightwheelGroup_rotation_x);
+			SetLocalRotationX(rightwheelGroup, rightwheelGroup.transform.localRotation.x + 0.01f);
 			
 			nosewheel.transform.Translate(Vector3.up * 0.01f);
 			leftwheel.transform.Translate(Vector3.up * 0.0144f);
@@ -337,26 +310,16 @@ public class P38FlightController : MonoBehaviour
 			
 			if(rightOuterDoor.transform.localRotation.z > 0){ //doing z instead of x becaus of model rotation offset
 
-			var rightOuterDoor_rotation_z = rightOuterDoor.transform.localRotation.z - 0.003f;
+			SetLocalRotationZ(rightOuterDoor, rightOuterDoor.transform.localRotation.z - 0.003f);
 			
-			SetLocalRotationZ(rightOuterDoor, rightOuterDoor_rotation_z);
-			
-			var rightInnerDoor_rotation_z = rightInnerDoor.transform.localRotation.z + 0.003f;
-			
-			SetLocalRotationZ(rightInnerDoor, rightInnerDoor_rotation_z);
+			SetLocalRotationZ(rightInnerDoor, rightInnerDoor.transform.localRotation.z + 0.003f);
 			
 			
-			var leftOuterDoor_rotation_z = leftOuterDoor.transform.localRotation.z + 0.003f;
+			SetLocalRotationZ(leftOuterDoor, leftOuterDoor.transform.localRotation.z + 0.003f);
 			
-			SetLocalRotationZ(leftOuterDoor, leftOuterDoor_rotation_z);
+			SetLocalRotationZ(leftInnerDoor, leftInnerDoor.transform.localRotation.z - 0.003f);
 			
-			var leftInnerDoor_rotation_z = leftInnerDoor.transform.localRotation.z - 0.003f;
-			
-			SetLocalRotationZ(leftInnerDoor, leftInnerDoor_rotation_z);
-			
-			var noseDoor_rotation_z = noseDoor.transform.localRotation.z - 0.0096f;
-			
-			SetLocalRotationZ(noseDoor, noseDoor_rotation_z);
+			SetLocalRotationZ(noseDoor, noseDoor.transform.localRotation.z - 0.0096f);
 			
 			// Quaternion z stays within -1..1, so only the below-zero case resets the nose door.
 			if(noseDoor.transform.localRotation.z > 120 || noseDoor.transform.localRotation.z < 0){
@@ -368,18 +331,12 @@ public class P38FlightController : MonoBehaviour
 		if(!gearDown && !paused){
 			if(nosewheelGroup.transform.localRotation.x > 0){
 
-			var nosewheelGroup_rotation_x2 = nosewheelGroup.transform.localRotation.x - 0.007f;
-			
-			SetLocalRotationX(nosewheelGroup, nosewheelGroup_rotation_x2);
+			SetLocalRotationX(nosewheelGroup, nosewheelGroup.transform.localRotation.x - 0.007f);
 			
 			
-			var leftwheelGroup_rotation_x2 = leftwheelGroup.transform.localRotation.x - 0.01f;
+			SetLocalRotationX(leftwheelGroup, leftwheelGroup.transform.localRotation.x - 0.01f);
 			
-			SetLocalRotationX(leftwheelGroup, leftwheelGroup_rotation_x2);
-			
-			var rightwheelGroup_rotation_x2 = rightwheelGroup.transform.localRotation.x - 0.01f;
-			
-			SetLocalRotationX(rightwheelGroup, rightwheelGroup_rotation_x2);
+			SetLocalRotationX(rightwheelGroup, rightwheelGroup.transform.localRotation.x - 0.01f);
 			
 			nosewheel.transform.Translate(Vector3.up * -0.01f);
 			leftwheel.transform.Translate(Vector3.up * -0.0144f);
@@ -389,26 +346,16 @@ public class P38FlightController : MonoBehaviour
 			// Retraction opens the doors about 30 times faster than they close.
 			if(rightOuterDoor.transform.localRotation.z < 0.3f){ //doing z instead of x becaus of model rotation offset
 
-			var rightOuterDoor_rotation_z2 = rightOuterDoor.transform.localRotation.z + 0.1f;
+			SetLocalRotationZ(rightOuterDoor, rightOuterDoor.transform.localRotation.z + 0.1f);
 			
-			SetLocalRotationZ(rightOuterDoor, rightOuterDoor_rotation_z2);
-			
-			var rightInnerDoor_rotation_z2 = rightInnerDoor.transform.localRotation.z - 0.1f;
-			
-			SetLocalRotationZ(rightInnerDoor, rightInnerDoor_rotation_z2);
+			SetLocalRotationZ(rightInnerDoor, rightInnerDoor.transform.localRotation.z - 0.1f);
 			
 			
-			var leftOuterDoor_rotation_z2 = leftOuterDoor.transform.localRotation.z - 0.1f;
+			SetLocalRotationZ(leftOuterDoor, leftOuterDoor.transform.localRotation.z - 0.1f);
 			
-			SetLocalRotationZ(leftOuterDoor, leftOuterDoor_rotation_z2);
+			SetLocalRotationZ(leftInnerDoor, leftInnerDoor.transform.localRotation.z + 0.1f);
 			
-			var leftInnerDoor_rotation_z2 = leftInnerDoor.transform.localRotation.z + 0.1f;
-			
-			SetLocalRotationZ(leftInnerDoor, leftInnerDoor_rotation_z2);
-			
-			var noseDoor_rotation_z2 = noseDoor.transform.localRotation.z + 0.32f;
-			
-			SetLocalRotationZ(noseDoor, noseDoor_rotation_z2);
+			SetLocalRotationZ(noseDoor, noseDoor.transform.localRotation.z + 0.32f);
 			}
 		}
 		
@@ -480,14 +427,10 @@ public class P38FlightController : MonoBehaviour
 		
 		// Spin per step grows with throttle; at throttle 100 this is 2 + 333300 degrees, which
 		// wraps when applied as an euler angle.
-		var prop_rotation_x = prop.transform.localEulerAngles.x - (2 + throttle * 3333);
-		
-		SetLocalEulerX(prop, prop_rotation_x);
+		SetLocalEulerX(prop, prop.transform.localEulerAngles.x - (2 + throttle * 3333));
 		
 		
-		var prop2_rotation_x = prop2.transform.localEulerAngles.x - (2 + throttle * 3333);
-		
-		SetLocalEulerX(prop2, prop2_rotation_x);
+		SetLocalEulerX(prop2, prop2.transform.localEulerAngles.x - (2 + throttle * 3333));
 		
 		// The solid prop fades as throttle rises: alpha is 4 at throttle 0, 0 at 40, negative past
 		// that, and the floor below keeps it at 0.035.
@@ -498,13 +441,9 @@ public class P38FlightController : MonoBehaviour
 		
 		// Blur alpha rises with throttle and is capped at 0.35 below, reached at about throttle
 		// 60.
-		var propblur_alpha = throttle / 170;
+		SetAlpha(propblur, throttle / 170);
 		
-		SetAlpha(propblur, propblur_alpha);
-		
-		var propblur2_alpha = throttle / 170;
-		
-		SetAlpha(propblur2, propblur2_alpha);
+		SetAlpha(propblur2, throttle / 170);
 
 		// Both blur materials are capped when the first one passes the cap, so the two props must
 		// keep the same throttle to stay in step.
