@@ -103,9 +103,8 @@ public class mosquito : MonoBehaviour {
 		yawSens = PlayerPrefs.GetInt("Yaw")/50.0f;
 
 		// Rotate plane
-		int tempzrot = 350;
 		Vector3 tempvec = transform.eulerAngles;
-		tempvec.x = tempzrot;
+		tempvec.x = 350;
 		transform.eulerAngles = tempvec;
 
 		throttle = 0.0f;
